@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+
+namespace DXScreensaver
+{
+    static class Logger
+    {
+        private static string FileName = @"c:\users\" + System.Environment.UserName + "\\" + @"screensaver.log";
+
+        public static void Log(string line)
+        {
+            // Opened in append mode and closed on every call, so each line is written out before
+            // Log returns.
+            TextWriter Logger = new StreamWriter(FileName, true);
+
+            Logger.WriteLine(DateTime.Now + ": " + line);
+            Logger.Close();
+        }
+
+    }
+}
