@@ -23,7 +23,7 @@ namespace DXScreensaver
 	/// This class holds a ring buffer of particles drawn at half resolution, then blurred and added
 	/// over the scene.
 	/// </summary>
-	class Particles
+	class SpriteParticles
 	{
 		Texture2D particle01,particle02,particle03,particle04,particle05,particle06,particle07,particle08,particle09;
 		RenderTarget2D renderTarget,blur,blurTemp;
@@ -52,7 +52,7 @@ namespace DXScreensaver
 
 		GraphicsDevice GraphicsDevice { get { return graphics.GraphicsDevice; } }
 
-		public Particles(ContentManager Content, GraphicsDeviceManager graphics, GaussianBlur gauss, bool perf)
+		public SpriteParticles(ContentManager Content, GraphicsDeviceManager graphics, GaussianBlur gauss, bool perf)
 		{
 			this.graphics = graphics;
 			// Performance mode halves the pool from 350 to 175 particles.
