@@ -150,6 +150,9 @@ namespace DXScreensaver
 			}
 			inputManager = new InputManager(this);
 			Components.Add(inputManager);
+			Control window = Control.FromHandle(Window.Handle);
+			window.KeyDown += delegate { InputManager.CheckExit(); };
+			window.MouseMove += delegate { InputManager.CheckExit(); };
 			graphics.PreferMultiSampling = true;
 			// Settings must be loaded before the animated branch below, since that branch reads
 			// animated, performance and gammacorrect.

@@ -58,7 +58,6 @@ namespace Microsoft.Xna.Framework
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
             StartPosition = FormStartPosition.Manual;
-            KeyPreview = true;
         }
 
         protected override void OnPaint(PaintEventArgs e)
