@@ -49,13 +49,18 @@ namespace Microsoft.Xna.Framework
         }
     }
 
-    /// <summary>The game's window: it shows the back buffer stretched to its client area.</summary>
+    /// <summary>
+    /// The game's window: it shows the back buffer stretched to its client area. It has no frame
+    /// of its own: the saver runs it full screen or, in a preview, strips the frame with a window
+    /// style (WS_CHILD) that X has no counterpart for.
+    /// </summary>
     class GameForm : Form
     {
         internal System.Drawing.Bitmap Image;
 
         public GameForm()
         {
+            FormBorderStyle = FormBorderStyle.None;
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
             StartPosition = FormStartPosition.Manual;
         }
@@ -201,7 +206,6 @@ namespace Microsoft.Xna.Framework
             Form form = game.Window.Form;
             if (IsFullScreen)
             {
-                form.FormBorderStyle = FormBorderStyle.None;
                 form.Bounds = Screen.PrimaryScreen.Bounds;
                 form.TopMost = true;
             }
