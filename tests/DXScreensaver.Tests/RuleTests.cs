@@ -78,7 +78,7 @@ namespace DXScreensaver.Tests
                 Tick(particles, 5);
                 Particle born = particles.activeParticles.Single();
                 Assert.Equal(9995f, born.birthdate);
-                Assert.InRange(born.expires, 5f, 10f);
+                Assert.InRange(born.expires, 7.2f, 12.4f);
 
                 // The clock is past the wrapped expiry but not yet wrapped itself.
                 Tick(particles, 1);
