@@ -147,7 +147,6 @@ namespace Microsoft.Xna.Framework
                 Draw(gameTime);
                 Window.Form.Image = GraphicsDevice.BackBuffer.Bitmap;
                 Window.Form.Refresh();
-
                 TimeSpan rest = FrameTime - (clock.Elapsed - now);
                 if (rest > TimeSpan.Zero) Thread.Sleep(rest);
             }
