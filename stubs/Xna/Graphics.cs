@@ -203,7 +203,11 @@ namespace Microsoft.Xna.Framework.Graphics
             Bitmap image = texture.Bitmap;
             ImageAttributes attributes = Tint(color, blend == BlendState.Additive);
             if (attributes != null && !(texture is RenderTarget2D))
+            {
                 image = texture.Tinted(color, blend == BlendState.Additive, attributes);
+                attributes.Dispose();
+                attributes = null;
+            }
             using (attributes)
             {
                 int tw = wrap ? texture.Width : int.MaxValue, th = wrap ? texture.Height : int.MaxValue;
@@ -213,7 +217,7 @@ namespace Microsoft.Xna.Framework.Graphics
                     for (int x = 0; x < source.Width; )
                     {
                         int sx = wrap ? Mod(source.X + x, tw) : source.X + x, w = Math.Min(source.Width - x, tw - sx);
-                        g.DrawImage(image, new System.Drawing.Rectangle(x, y, w, h), sx, sy, w, h, GraphicsUnit.Pixel, image == texture.Bitmap ? attributes : null);
+                        g.DrawImage(image, new System.Drawing.Rectangle(x, y, w, h), sx, sy, w, h, GraphicsUnit.Pixel, attributes);
                         x += w;
                     }
                     y += h;
