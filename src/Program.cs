@@ -72,11 +72,12 @@ namespace DXScreensaver
 
         static IntPtr GetConfHwnd(string arg)
         {
-            // /c:123456
+            // /c:123456, or a bare /c (as when Configure is chosen on the desktop), which has no
+            // owner window.
+            if (arg.Length <= 3) return IntPtr.Zero;
 
             string strHwnd = arg.Substring(3); // Skip "/c:"
-            // "/c:123456" yields handle 123456; a bare "/c" throws here and the program exits
-            // silently.
+            // "/c:123456" yields handle 123456.
             IntPtr hwnd = (IntPtr)int.Parse(strHwnd);
 
             return hwnd;

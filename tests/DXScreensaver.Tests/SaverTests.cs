@@ -235,6 +235,12 @@ namespace DXScreensaver.Tests
                 Assert.Equal(new[] { "SecondaryScreen", "Still", "HighRez", "Quality", "Gamma" }, show(form => form.Close()));
             }
 
+            // A bare /c, as from the desktop, opens the dialog with no owner.
+            bool opened = false;
+            WhenOpen(f => f is SettingsForm, form => { opened = form.Owner == null; form.Close(); },
+                () => CallMain("Main", new object[] { new[] { "/c" } }));
+            Assert.True(opened);
+
             // The secScreenhrgamma placeholder (40, 120, 200), with the shimmer and no particles.
             Color[] pixels = Pixels(RunFor(TimeSpan.FromSeconds(3)));
             Color background = Commonest(pixels);
