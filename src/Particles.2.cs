@@ -106,7 +106,7 @@ namespace DXScreensaver
 		{
 			// After the first particle, spawn points alternate to the opposite side of a circle of
 			// radius 1280.
-			if(gameTime == 0) angle = (float)rnd.NextDouble() * MathHelper.Pi * 2; else angle += MathHelper.Pi;
+			if(oldest == 0 && iter == 0) angle = (float)rnd.NextDouble() * MathHelper.Pi * 2; else angle += MathHelper.Pi;
 			pList[oldest].pos.X = 1280 * (float)Math.Cos(angle);
 			pList[oldest].pos.Y = 1280 * (float)Math.Sin(angle);
 			pList[oldest].pos.Z = 110;
@@ -154,7 +154,7 @@ namespace DXScreensaver
 				{
 					UpdateParticle(a, gameTime);
 				}
-				if(this.gameTime >= 17.0f && pList[a].birthdate < time && pList[a].expires > time)
+				else if(this.gameTime >= 17.0f && pList[a].birthdate < time && pList[a].expires > time)
 				{
 					UpdateParticle(a, gameTime);
 				}
@@ -175,7 +175,7 @@ namespace DXScreensaver
 		{
 			// ct is a particle's age, capped at its fade time. Once it reaches the cap the
 			// particle is fully grown, and from then on it speeds up and is drawn at half scale.
-			float ct = MathHelper.Min((float)(gameTime.TotalGameTime.TotalSeconds - pList[p].birthdate), pList[p].fades);
+			float ct = MathHelper.Min((float)(this.gameTime - pList[p].birthdate), pList[p].fades);
 			
 			float item_scale = pList[p].scale * (0.1f + 0.9f * ct / (pList[p].fades));
 			float size = 280 * ((float)graphics.GraphicsDevice.Viewport.Width / graphics.PreferredBackBufferWidth) * pList[p].vel / 15;
@@ -313,7 +313,7 @@ namespace DXScreensaver
 				rct,
 				null,
 				new Color(0.8f,0.8f,0.8f,1.0f),
-				curRot,
+				pList[p].rotY,
 				orig,
 				pList[p].flip ? SpriteEffects.FlipHorizontally : SpriteEffects.None,
 				vProjPos.Z
