@@ -167,10 +167,10 @@ namespace DXScreensaver
             // Faster particles live shorter lives. At vel 80 the lifetime is 3 + (200/280)*20 ≈
             // 17.3 s. At vel 150 it is ≈ 12.3 s.
             newParticle.expires = currentTime + 3 + (1 - newParticle.vel / 280) * 20;
-            if (newParticle.expires >= 10000f) newParticle.expires -= 10000f;
             // Fading starts after 80% of the lifetime. DrawModel spreads the fade over fades*0.25,
             // which is the last 20% of the lifetime, so alpha reaches 0 at expiry.
             newParticle.fades = (newParticle.expires - newParticle.birthdate) * 0.8f;
+            if (newParticle.expires >= 10000f) newParticle.expires -= 10000f;
             newParticle.scale = RandomFloat(0.3f, 2f);
             newParticle.flip = RNG.Next(2) == 0;
 
