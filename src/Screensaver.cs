@@ -278,6 +278,7 @@ namespace DXScreensaver
 				if((string)rk.GetValue("text") != "StandardScreen") stdScreen = false;
 				if((string)rk.GetValue("text4") == "Performance") performance = true;
 				if((string)rk.GetValue("text5") != "Gamma") gammacorrect = false;
+				rk.Close();
 			}
 		}
 
