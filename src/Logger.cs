@@ -11,10 +11,10 @@ namespace DXScreensaver
         {
             // Opened in append mode and closed on every call, so each line is written out before
             // Log returns.
-            TextWriter Logger = new StreamWriter(FileName, true);
+            TextWriter writer = new StreamWriter(FileName, true);
 
-            Logger.WriteLine(DateTime.Now + ": " + line);
-            Logger.Close();
+            writer.WriteLine(DateTime.Now + ": " + line);
+            writer.Close();
         }
 
     }

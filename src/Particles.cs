@@ -63,7 +63,7 @@ namespace DXScreensaver
             // Every target is square and sized from the height. Draw stretches each one to the
             // full width and height. Smaller targets give a softer look and cost less to blur.
             int oneover4res = (int)(height / 3.5f);
-            int threeoveroneres = (int)(height / 1.5f);
+            int oneover3res = (int)(height / 1.5f);
             int halfres = (int)(height / 1.0f);
 
             // The lighter mode renders only two layers (middlesharpground and foreground) at lower
@@ -80,9 +80,9 @@ namespace DXScreensaver
             foreground = new RenderTarget2D(device, oneover4res, oneover4res);
             if (!performance)
             {
-                middleground = new RenderTarget2D(device, threeoveroneres, threeoveroneres);
-                farground = new RenderTarget2D(device, threeoveroneres, threeoveroneres);
-                by3target = new RenderTarget2D(device, threeoveroneres, threeoveroneres);
+                middleground = new RenderTarget2D(device, oneover3res, oneover3res);
+                farground = new RenderTarget2D(device, oneover3res, oneover3res);
+                by3target = new RenderTarget2D(device, oneover3res, oneover3res);
                 by2target = new RenderTarget2D(device, halfres, halfres);
             }
 
@@ -142,18 +142,18 @@ namespace DXScreensaver
         }
 
         /// <summary>
-        /// The "y" bounds set the depth (pos.Z), and "z" sets the starting height (pos.Y).
+        /// The "z" bounds set the depth (pos.Z), and "y" sets the starting height (pos.Y).
         /// Particles rise from there along Y.
         /// </summary>
-        private Particle newParticle(float xupper, float xlower, float yupper, float ylower, float z)
+        private Particle newParticle(float xupper, float xlower, float zupper, float zlower, float y)
         {
             Particle newParticle = new Particle();
 
             newParticle.type = RNG.Next(particleTypes.Count);
 
             newParticle.pos.X = RandomFloat(xlower, xupper);
-            newParticle.pos.Z = RandomFloat(ylower, yupper);
-            newParticle.pos.Y = z;
+            newParticle.pos.Z = RandomFloat(zlower, zupper);
+            newParticle.pos.Y = y;
 
             // Maps depth -1000..1000 to 0..1, so nearer particles rise faster. vel therefore lies
             // between 80 and 150.

@@ -68,7 +68,7 @@ namespace DXScreensaver
 		private IntPtr _parentHwnd = IntPtr.Zero;
 		public bool _previewMode = false;	
 
-		Texture2D secScreen;
+		Texture2D background;
 		Texture2D shimmer;
 		SpriteFont font;
 		float textSpin = 0;
@@ -180,11 +180,11 @@ namespace DXScreensaver
 
 			// The texture name is built from the options, so each combination needs its own
 			// resource: for example, stdScreen with hires and gamma loads "stdScreenhrgamma".
-			string texts;
-			if(stdScreen) texts = "stdScreen"; else texts = "secScreen";
-			if(hires) texts += "hr"; 
-			if(gammacorrect) texts += "gamma";
-			secScreen = Content.Load<Texture2D>(texts);
+			string textureName;
+			if(stdScreen) textureName = "stdScreen"; else textureName = "secScreen";
+			if(hires) textureName += "hr"; 
+			if(gammacorrect) textureName += "gamma";
+			background = Content.Load<Texture2D>(textureName);
 			shimmer = Content.Load<Texture2D>("shimmer");
 			if(animated)
 			{
@@ -301,13 +301,13 @@ namespace DXScreensaver
 
 			int w = graphics.PreferredBackBufferWidth,h = graphics.PreferredBackBufferHeight;
 			int sx = shimmer.Height, wx = shimmer.Width;
-			float sf = (float)h / (float)secScreen.Height;
+			float sf = (float)h / (float)background.Height;
 			// af is the width of the background slice that matches the screen's aspect ratio. For
 			// a 1920×1080 screen and a 1080-pixel-tall image, af is 1920; the slice is centred
 			// horizontally and scaled to fill the screen.
-			int af = (int)((float)w / (float)h * secScreen.Height);
+			int af = (int)((float)w / (float)h * background.Height);
 			spriteBatch.Begin(SpriteSortMode.Immediate,BlendState.Opaque, SamplerState.LinearClamp, DepthStencilState.None, RasterizerState.CullNone);
-			spriteBatch.Draw(secScreen, Vector2.Zero, new Rectangle((secScreen.Width - af) / 2, 0, af, secScreen.Height), Color.LightGray, 0.0f, Vector2.Zero, new Vector2((float)w / af, (float)h / secScreen.Height), SpriteEffects.None, 0);
+			spriteBatch.Draw(background, Vector2.Zero, new Rectangle((background.Width - af) / 2, 0, af, background.Height), Color.LightGray, 0.0f, Vector2.Zero, new Vector2((float)w / af, (float)h / background.Height), SpriteEffects.None, 0);
 			spriteBatch.End();
 			if(hires)
 			{
@@ -315,7 +315,7 @@ namespace DXScreensaver
 				float s = h / 1080.0f;
 				// The ring radii of 535 and 480 are measured in background image pixels and are
 				// converted to screen pixels here.
-				float yr = 535 * ((float)h / (float)secScreen.Height);
+				float yr = 535 * ((float)h / (float)background.Height);
 				Vector2 orig = new Vector2((float)(w / 2), h * 0.6821f);
 				string txt = DateTime.Now.ToLongDateString() + " - " + DateTime.Now.ToLongTimeString() + " - " + Environment.OSVersion.VersionString + " - "
 					+ Environment.MachineName + " - " + Environment.StackTrace;
@@ -336,7 +336,7 @@ namespace DXScreensaver
 					if(textRot > textSpin + MathHelper.Pi * 2) break;
 				}
 
-				yr = 480 * ((float)h / (float)secScreen.Height);
+				yr = 480 * ((float)h / (float)background.Height);
 				charlength = font.MeasureString("W").X * 0.4f * s;
 				angleadd = charlength / (MathHelper.Pi * 2 * yr) * 2 * MathHelper.Pi;
 				// The inner ring starts at the negated spin, so it turns in the opposite direction

@@ -79,10 +79,10 @@ namespace DXScreensaver
 		}
 
 		/// <summary>
-		/// Getfloat picks a birth time in the spawn window that starts now. It retries until the
+		/// GetBirthdate picks a birth time in the spawn window that starts now. It retries until the
 		/// result is neither negative nor past the end of that window.
 		/// </summary>
-		float Getfloat()
+		float GetBirthdate()
 		{
 			float result;
 			do
@@ -111,7 +111,7 @@ namespace DXScreensaver
 			pList[oldest].pos.Y = 1280 * (float)Math.Sin(angle);
 			pList[oldest].pos.Z = 110;
 			pList[oldest].flip = rnd.Next(100) > 50;
-			pList[oldest].birthdate = Getfloat();
+			pList[oldest].birthdate = GetBirthdate();
 			// After the first spawn, the window in which new birth times are chosen shrinks to 0.1
 			// s.
 			waitPartTime = 0.1f;
@@ -209,8 +209,8 @@ namespace DXScreensaver
 			width = GraphicsDevice.Viewport.Width;
 			// The camera distance is chosen so the particle field fills the viewport at a field of
 			// view derived from the screen width.
-			float angle = (float)(Math.Atan(width / 1920.0f * 280.0f / width * 0.45f) * 2);
-			float ccam = (float)(((float)width * 0.45f + 110.0f * (GraphicsDevice.Viewport.Height / 1080.0f) + 140.0f) / Math.Tan(angle / 2));
+			float fov = (float)(Math.Atan(width / 1920.0f * 280.0f / width * 0.45f) * 2);
+			float ccam = (float)(((float)width * 0.45f + 110.0f * (GraphicsDevice.Viewport.Height / 1080.0f) + 140.0f) / Math.Tan(fov / 2));
 
 			cam = ccam;
 			GraphicsDevice.SetRenderTarget(renderTarget);
