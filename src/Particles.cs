@@ -113,8 +113,7 @@ namespace DXScreensaver
 
         private float RandomFloat(float from, float to)
         {
-            float val = (float)RNG.NextDouble() * (to - from) + from;
-            return val;
+            return (float)RNG.NextDouble() * (to - from) + from;
         }
 
         private void CreateParticles()
@@ -157,7 +156,7 @@ namespace DXScreensaver
 
             // Maps depth -1000..1000 to 0..1, so nearer particles rise faster. vel therefore lies
             // between 80 and 150.
-            newParticle.velScale = (float)(newParticle.pos.Z + 1000f) / 2000f;
+            newParticle.velScale = (newParticle.pos.Z + 1000f) / 2000f;
             newParticle.vel = 80f + (RandomFloat(50f, 70f) * newParticle.velScale);
             newParticle.rotX = RandomFloat(-180, 180);
             newParticle.rotY = RandomFloat(-180, 180);
@@ -282,7 +281,7 @@ namespace DXScreensaver
             spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.Additive);
             // Stretched to 102% and shifted left by 1% of the width, so the layer overhangs both
             // edges evenly.
-            spriteBatch.Draw(middlesharpground, new Vector2(-distance, 0), null, Color.Gray, 0f, Vector2.Zero, new Vector2(((float)width * 1.02f) / middlesharpground.Width, ((float)height * 1.02f) / middlesharpground.Height), SpriteEffects.None, 0f);
+            spriteBatch.Draw(middlesharpground, new Vector2(-distance, 0), null, Color.Gray, 0f, Vector2.Zero, new Vector2(width * 1.02f / middlesharpground.Width, height * 1.02f / middlesharpground.Height), SpriteEffects.None, 0f);
             spriteBatch.Draw(foreground, Vector2.Zero, null, Color.White, 0f, Vector2.Zero, new Vector2(width / (float)foreground.Width, height / (float)foreground.Height), SpriteEffects.None, 0f);
             if (!performance)
             {
@@ -301,11 +300,7 @@ namespace DXScreensaver
             float rotY = particle.rotY + particle.rotYvel * timePassedFrom;
             float alpha = 1.0f;
 
-            // Elapsed time since birth, accounting for the clock wrap in the same way as
-            // calcTimePassedFrom.
-            float toFade = currentTime >= particle.birthdate
-                                    ? currentTime - particle.birthdate
-                                    : currentTime + 10000f - particle.birthdate;
+            float toFade = timePassedFrom;
             if (toFade >= particle.fades)
             {
                 toFade -= particle.fades;

@@ -301,11 +301,10 @@ namespace DXScreensaver
 
 			int w = graphics.PreferredBackBufferWidth,h = graphics.PreferredBackBufferHeight;
 			int sx = shimmer.Height, wx = shimmer.Width;
-			float sf = (float)h / (float)background.Height;
 			// af is the width of the background slice that matches the screen's aspect ratio. For
 			// a 1920×1080 screen and a 1080-pixel-tall image, af is 1920; the slice is centred
 			// horizontally and scaled to fill the screen.
-			int af = (int)((float)w / (float)h * background.Height);
+			int af = (int)((float)w / h * background.Height);
 			spriteBatch.Begin(SpriteSortMode.Immediate,BlendState.Opaque, SamplerState.LinearClamp, DepthStencilState.None, RasterizerState.CullNone);
 			spriteBatch.Draw(background, Vector2.Zero, new Rectangle((background.Width - af) / 2, 0, af, background.Height), Color.LightGray, 0.0f, Vector2.Zero, new Vector2((float)w / af, (float)h / background.Height), SpriteEffects.None, 0);
 			spriteBatch.End();
@@ -315,8 +314,8 @@ namespace DXScreensaver
 				float s = h / 1080.0f;
 				// The ring radii of 535 and 480 are measured in background image pixels and are
 				// converted to screen pixels here.
-				float yr = 535 * ((float)h / (float)background.Height);
-				Vector2 orig = new Vector2((float)(w / 2), h * 0.6821f);
+				float yr = 535 * ((float)h / background.Height);
+				Vector2 orig = new Vector2(w / 2, h * 0.6821f);
 				string txt = DateTime.Now.ToLongDateString() + " - " + DateTime.Now.ToLongTimeString() + " - " + Environment.OSVersion.VersionString + " - "
 					+ Environment.MachineName + " - " + Environment.StackTrace;
 
@@ -336,7 +335,7 @@ namespace DXScreensaver
 					if(textRot > textSpin + MathHelper.Pi * 2) break;
 				}
 
-				yr = 480 * ((float)h / (float)background.Height);
+				yr = 480 * ((float)h / background.Height);
 				charlength = font.MeasureString("W").X * 0.4f * s;
 				angleadd = charlength / (MathHelper.Pi * 2 * yr) * 2 * MathHelper.Pi;
 				// The inner ring starts at the negated spin, so it turns in the opposite direction
@@ -358,8 +357,8 @@ namespace DXScreensaver
 			if(animated) particles.Draw(spriteBatch);
 			else {
 				spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.Additive, SamplerState.LinearWrap, DepthStencilState.Default, RasterizerState.CullNone);
-				spriteBatch.Draw(shimmer, new Vector2( - 5,0),new Rectangle(0, (int)(shim1* sx),wx,(int)((float)wx * 1.5f)),Color.White,0.0f,Vector2.Zero,new Vector2((float)w * 1.01f / wx, (float)h / (wx * 1.5f)),SpriteEffects.None,0);
-				spriteBatch.Draw(shimmer, new Vector2( - 5,0),new Rectangle(0, (int)(shim2 * sx) ,wx,(int)((float)wx * 1.5f)),Color.White,0.0f,Vector2.Zero,new Vector2((float)w * 1.01f / wx , (float)h / (wx * 1.5f)),SpriteEffects.FlipHorizontally,0);
+				spriteBatch.Draw(shimmer, new Vector2( - 5,0),new Rectangle(0, (int)(shim1* sx),wx,(int)(wx * 1.5f)),Color.White,0.0f,Vector2.Zero,new Vector2(w * 1.01f / wx, h / (wx * 1.5f)),SpriteEffects.None,0);
+				spriteBatch.Draw(shimmer, new Vector2( - 5,0),new Rectangle(0, (int)(shim2 * sx) ,wx,(int)(wx * 1.5f)),Color.White,0.0f,Vector2.Zero,new Vector2(w * 1.01f / wx , h / (wx * 1.5f)),SpriteEffects.FlipHorizontally,0);
 				spriteBatch.End();
 			}
 

@@ -87,7 +87,7 @@ namespace DXScreensaver
 			float result;
 			do
 			{
-				result = (float)(gameTime + (float)rnd.NextDouble() * (waitPartTime - 0.1f));
+				result = gameTime + (float)rnd.NextDouble() * (waitPartTime - 0.1f);
 				for(int a = 0; a < pMax;a++) 
 				{
 					if(result >= pList[a].birthdate && result < pList[a].expires) break;
@@ -142,7 +142,6 @@ namespace DXScreensaver
 			// is tied to the frame rate.
 			gameTime = new GameTime(gameTime.TotalGameTime, TimeSpan.FromSeconds(0.01666666f)); 
 			this.gameTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
-			float time = this.gameTime;
 			if(this.gameTime + (float)rnd.NextDouble() * 2.0f > waitPartTime)
 			{
 				MakeParticle();
@@ -150,11 +149,11 @@ namespace DXScreensaver
 
 			for(int a = 0;a < pMax;a++)
 			{
-				if(pList[a].birthdate <= time && pList[a].expires > time)
+				if(pList[a].birthdate <= this.gameTime && pList[a].expires > this.gameTime)
 				{
 					UpdateParticle(a, gameTime);
 				}
-				else if(this.gameTime >= 17.0f && pList[a].birthdate < time && pList[a].expires > time)
+				else if(this.gameTime >= 17.0f && pList[a].birthdate < this.gameTime && pList[a].expires > this.gameTime)
 				{
 					UpdateParticle(a, gameTime);
 				}
@@ -175,7 +174,7 @@ namespace DXScreensaver
 		{
 			// ct is a particle's age, capped at its fade time. Once it reaches the cap the
 			// particle is fully grown, and from then on it speeds up and is drawn at half scale.
-			float ct = MathHelper.Min((float)(this.gameTime - pList[p].birthdate), pList[p].fades);
+			float ct = MathHelper.Min(this.gameTime - pList[p].birthdate, pList[p].fades);
 			
 			float item_scale = pList[p].scale * (0.1f + 0.9f * ct / (pList[p].fades));
 			float size = 280 * ((float)graphics.GraphicsDevice.Viewport.Width / graphics.PreferredBackBufferWidth) * pList[p].vel / 15;
@@ -186,15 +185,6 @@ namespace DXScreensaver
 				item_scale *= 0.5f;
 			}
 			float speed = 1.0f + pList[p].velScale;
-
-			Matrix matScale = Matrix.CreateScale(item_scale, item_scale, item_scale);
-			Matrix matWorld = Matrix.CreateRotationY(pList[p].rotY ) * Matrix.CreateRotationX(pList[p].rotX);
-			Vector3 vWorldPos = pList[p].pos + new Vector3(0, 0, pList[p].vel * 9 * width / 3840.0f * speed) *2;
-			Matrix matView = Matrix.CreateLookAt(new Vector3(0, 0, cam), Vector3.Zero, Vector3.Up);
-			Matrix matProj = Matrix.CreatePerspectiveFieldOfView(0.6f, 1.0f, 1.0f, 1050);
-			Vector3 vProjPos = GraphicsDevice.Viewport.Project(vWorldPos, matProj, matView, matWorld * matScale);
-
-			float x = vProjPos.X - size / 2;
 
 			pList[p].pos = pList[p].pos + pList[p].vel * new Vector3(0,0,(float)gameTime.ElapsedGameTime.TotalSeconds * 6.9f * speed) * 1.793f;
 			pList[p].rotY = pList[p].rotY + pList[p].rotYvel + pList[p].rotYvel * 10 * ct / (ct+2) - pList[p].rotYvel;
@@ -210,9 +200,8 @@ namespace DXScreensaver
 			// The camera distance is chosen so the particle field fills the viewport at a field of
 			// view derived from the screen width.
 			float fov = (float)(Math.Atan(width / 1920.0f * 280.0f / width * 0.45f) * 2);
-			float ccam = (float)(((float)width * 0.45f + 110.0f * (GraphicsDevice.Viewport.Height / 1080.0f) + 140.0f) / Math.Tan(fov / 2));
+			cam = (float)((width * 0.45f + 110.0f * (GraphicsDevice.Viewport.Height / 1080.0f) + 140.0f) / Math.Tan(fov / 2));
 
-			cam = ccam;
 			GraphicsDevice.SetRenderTarget(renderTarget);
 
 			GraphicsDevice.Clear(Color.Black);
@@ -243,7 +232,7 @@ namespace DXScreensaver
 			width = GraphicsDevice.Viewport.Width;
 			// This uses the same growth and speed-up rules as UpdateParticle, so it mutates
 			// velScale while rendering.
-			float ct = MathHelper.Min((float)(gameTime - pList[p].birthdate), pList[p].fades);
+			float ct = MathHelper.Min(gameTime - pList[p].birthdate, pList[p].fades);
 
 			float item_scale = pList[p].scale * (0.1f + 0.9f * ct / pList[p].fades) * 0.8f;
 			float size = 280 * ((float)GraphicsDevice.Viewport.Width / width) * pList[p].vel / 15;
