@@ -161,8 +161,8 @@ namespace DXScreensaver
 			{
 				gaussianBlur = new GaussianBlur();
 				gaussianBlur.graphics = graphics.GraphicsDevice;
-				// The kernel computed here is replaced every frame by Particles.RenderParticles,
-				// which calls ComputeKernel(2, 0.7f).
+				// The kernel computed here is replaced before every blur pass in
+				// Particles.RenderParticles.
 				gaussianBlur.ComputeKernel(4, 2.0f);
 				particles = new Particles(Content, graphics,gaussianBlur, performance);
 				particles.gammacorrect = gammacorrect;
@@ -254,9 +254,9 @@ namespace DXScreensaver
 		}
 
 		/// <summary>
-		/// The settings are opt-out: an option stays on unless its registry value is present and
-		/// matches the expected text exactly, so a missing value turns that option off. Performance
-		/// is the exception, turning on only on an exact match.
+		/// With no key, every option but Performance is on. With the key, an option stays on only if
+		/// its registry value is present and matches the expected text exactly, so a missing value
+		/// turns that option off. Performance likewise turns on only on an exact match.
 		/// </summary>
 		void LoadSettings()
 		{

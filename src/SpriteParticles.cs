@@ -8,8 +8,8 @@ using System.IO.Compression;
 namespace DXScreensaver
 {
 	/// <summary>
-	/// Times in this struct (birthdate, expires, fades) are in seconds on the particle clock, which
-	/// restarts every 17 seconds.
+	/// Times in this struct (birthdate, expires, fades) are in seconds on the owner's particle
+	/// clock, which wraps at 10000 seconds in Particles and every 17 seconds in SpriteParticles.
 	/// </summary>
 	public struct Particle
 	{
