@@ -153,10 +153,6 @@ namespace DXScreensaver
 				{
 					UpdateParticle(a, gameTime);
 				}
-				else if(this.gameTime >= 17.0f && pList[a].birthdate < this.gameTime && pList[a].expires > this.gameTime)
-				{
-					UpdateParticle(a, gameTime);
-				}
 			}
 			// Every 17 seconds the clock resets to zero, and any particle still living past 17 has
 			// its expiry moved into the range 17.00 to 17.99.
